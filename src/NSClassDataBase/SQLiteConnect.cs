@@ -4,7 +4,7 @@ using System.Data.SQLite;
 using System.Windows.Forms;
 using NSClassFile;
 using NSDialog;
-using SQLite;
+using static NSClassDataBase.SQLite;
 
 namespace NSClassDataBase
 {
