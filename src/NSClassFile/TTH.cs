@@ -64,7 +64,8 @@ namespace NSClassFile
                     "Попробуйте закрыть указанный файл (если он открыт вами). Если это не поможет, то попробуйте перезапустить КМС-ИК (и закрыть все его копии) и повторить попытку еще раз. Если ошибка останется, сообщите администратору о проблеме.");
                 NewDialog.UserAnswer.Items.Add("- ОК.");
                 var resources = new System.ComponentModel.ComponentResourceManager(typeof(FMain));
-                // A new tray icon is created on every failure and is never hidden or disposed.
+                // A new tray icon is created on every failure; a timer disposes it once its balloon
+                // has had its time (Mono does not raise BalloonTipClosed when the balloon times out).
                 var NotifyAviable = new NotifyIcon();
                 NotifyAviable.Icon = ((Icon) (resources.GetObject("notifyUpdate.Icon")));
                 NotifyAviable.Visible = true;
@@ -72,6 +73,9 @@ namespace NSClassFile
                 NotifyAviable.BalloonTipTitle = "КМС - Информационный Комплекс";
                 NotifyAviable.BalloonTipIcon = ToolTipIcon.Error;
                 NotifyAviable.ShowBalloonTip(1000);
+                var HideTimer = new Timer { Interval = 1000 };
+                HideTimer.Tick += (sender, e) => { HideTimer.Dispose(); NotifyAviable.Dispose(); };
+                HideTimer.Start();
                 return "";
             }
 
