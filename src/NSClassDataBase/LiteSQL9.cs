@@ -114,6 +114,7 @@ namespace NSClassDataBase
                     NewDialog2.DlgIcon.ImageLocation = Application.StartupPath + @"\Image\IconsDialog\Warning.png";
                     NewDialog2.Message.AppendText("Не удалось проверить паспорт на недействительность, поскольку файл с нужным регионом отсутствует: " + pathToBannedFile);
                     NewDialog2.UserAnswer.Items.Add("- ОК.");
+                    NewDialog2.ShowDialog();
                     return false;
                 }
 

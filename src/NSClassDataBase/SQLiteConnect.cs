@@ -32,7 +32,7 @@ namespace NSClassDataBase
             // Treats Records and ColName as a grid: row i of Records holds values in the same
             // order as ColName. Field names match case-insensitively and without surrounding
             // spaces.
-            if (Records.Count < RowIndex)
+            if (Records.Count <= RowIndex)
                 return false;
 
             // The first matching column wins, so with duplicate names only the first one can be
@@ -152,11 +152,11 @@ namespace NSClassDataBase
         /// <returns>Возвращает записанное значение; в случае ошибки - пустую строку.</returns>
         internal string GetRecord(int RowIndex, string FieldName)
         {
-            // As in SetRecord, RowIndex == Records.Count passes this check and throws. Only -1 is
-            // caught as negative; smaller values throw.
-            if (Records.Count < RowIndex)
+            // As in SetRecord, a row index past the last row gives "". A negative index shows a
+            // warning first.
+            if (Records.Count <= RowIndex)
                 return "";
-            if (RowIndex == -1)
+            if (RowIndex < 0)
             {
                 var D = new FDialog();
                 D.DlgIcon.ImageLocation = Application.StartupPath + @"\Image\IconsDialog\Warning.png";
@@ -192,7 +192,7 @@ namespace NSClassDataBase
         internal string GetRecord(int RowIndex, int ColIndex)
         {
             // Values returned by column index are trimmed, unlike GetRecord by field name.
-            if (Records.Count < RowIndex)
+            if (Records.Count <= RowIndex)
             {
                 var D = new FDialog();
                 D.DlgIcon.ImageLocation = Application.StartupPath + @"\Image\IconsDialog\Warning.png";
