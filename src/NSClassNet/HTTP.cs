@@ -168,9 +168,6 @@ namespace NSClassNet
 			
 			try
 			{
-				// The local size is compared with the server size below to decide whether to
-				// download.
-				fs = NSClassFile.File.GetFileSize(Dest);
 				if (TTH != "")
 				{
 					if (File.Exists(Dest))
@@ -194,6 +191,9 @@ namespace NSClassNet
 						}
 					}
 				}
+				// The local size is compared with the server size below to decide whether to
+				// download. It is taken after a file with another TTH has been deleted.
+				fs = NSClassFile.File.GetFileSize(Dest);
                 // The HEAD size is 0 for a missing or empty file, an unreachable server or any
                 // request error.
                 WFS = GetFileSize(Source);
