@@ -47,8 +47,8 @@ namespace NSClassSevenZIP
             for (int i = 0; i < parts.Length; i++)
             {
                 var tth = NSClassFile.TTH.GetTTH(parts[i], 1);
-                // Stored part names are relative to the archive folder.
-                parts[i] = parts[i].Replace(ArchivePath + @"\", "");
+                // Stored part names are the parts' file names inside the archive folder.
+                parts[i] = Path.GetFileName(parts[i]);
                 XMLBlocks= XMLBlocks+ "<ZIP FILENAME=\"" + parts[i] + "\" TTH=\"" + tth + "\" />";
             }
             XMLBlocks = XMLBlocks + "</PARTS>";
