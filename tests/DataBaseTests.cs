@@ -118,6 +118,8 @@ namespace NSClass.Tests
         public void SettingsBaseOfLiteSQL9()
         {
             Assert.True(LiteSQL9.CreateDB());
+            var Log = "";
+            Assert.True(SQLite.CheckTable("Settings", "Variable", ref Log));
             Assert.True(LiteSQL9.SaveVariable("Path", "C:\\Data"));
             Assert.True(LiteSQL9.SaveVariable("Path", "D:\\Data"));
             Assert.Equal("D:\\Data", LiteSQL9.GetVariable("Path"));
