@@ -11,7 +11,6 @@ namespace NSMain
         public FMain()
         {
             Name = "FMain";
-            Text = "КМС - Информационный Комплекс";
         }
     }
 }
