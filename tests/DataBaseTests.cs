@@ -124,6 +124,8 @@ namespace NSClass.Tests
             Assert.True(LiteSQL9.SaveVariable("Path", "D:\\Data"));
             Assert.Equal("D:\\Data", LiteSQL9.GetVariable("Path"));
             Assert.Equal("", LiteSQL9.GetVariable("PATH"));
+            Assert.True(LiteSQL9.CreateDB());
+            Assert.Equal("D:\\Data", LiteSQL9.GetVariable("Path"));
 
             var Linq = Path.Combine(Application.StartupPath, "System.Data.SQLite.Linq.dll");
             System.IO.File.Move(Linq, Linq + ".away");

@@ -69,6 +69,7 @@ namespace NSClass.Tests
                 Assert.Equal("07.03.2024", SQLite.GET.GetWorkDay("07.03.2024", 1));
                 Assert.Equal("09.03.2024", SQLite.GET.GetWorkDay("07.03.2024", 2));
                 Assert.Equal("06.03.2024", SQLite.GET.GetWorkDay("09.03.2024", -2));
+                Assert.Equal("07.03.2024", SQLite.GET.GetWorkDay("09.03.2024", -1));
                 Assert.Equal("", SQLite.GET.GetWorkDay("not a date", 2));
             }
             finally { Thread.CurrentThread.CurrentCulture = Culture; }
@@ -81,6 +82,7 @@ namespace NSClass.Tests
             Assert.Equal("", SQLite.GET.DetectEventID("П02", "1", "1"));
             Assert.Equal("5", SQLite.GET.DetectFormPolicID("3", ""));
             Assert.Equal("6", SQLite.GET.DetectFormPolicID("3", "1"));
+            Assert.Equal("0", SQLite.GET.DetectFormPolicID("9", "0"));
         }
 
         [Fact]

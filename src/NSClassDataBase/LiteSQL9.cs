@@ -23,7 +23,9 @@ namespace NSClassDataBase
             if (!Directory.Exists(Application.StartupPath + "\\db")) { Directory.CreateDirectory(Application.StartupPath + "\\db"); }
 
             string sFile = Application.StartupPath + "\\db\\Settings.db3";
-            SQLiteConnection.CreateFile(sFile); //Для теста создаем в любом случае
+            //если база есть, то выходим: сохранённые переменные остаются
+            if (File.Exists(sFile)) { return true; }
+            SQLiteConnection.CreateFile(sFile);
 
             var cnn = new SQLiteConnection(string.Format("Data Source={0};", sFile));
             SQLiteCommand cmdToCreate = new SQLiteCommand("CREATE TABLE Variable (ID Text PRIMARY KEY, VALUE TEXT);", cnn);

@@ -206,9 +206,7 @@ namespace NSClassDataBase
             {
                 Query = "UPDATE Variable SET VALUE= '" + SafeValue + "' WHERE Upper(ID) like '" + SafeID + "';";
             }
-            ExecSQL(BaseName, Query);
-
-            return true;
+            return ExecSQL(BaseName, Query);
         }// el
 
         //---------------
@@ -372,7 +370,7 @@ namespace NSClassDataBase
                     if (DayCount < 0) Query += " desc";
                     NSClassDataBase.SQLite.GET.GetDataFromTable(Query, "Dictionary", ref TempDate);
 
-                    while ((CounterDay <= DayCount & DayCount > 0) || (CounterDay > DayCount & DayCount < 0))
+                    while ((CounterDay <= DayCount & DayCount > 0) || (CounterDay >= DayCount & DayCount < 0))
                     {
                         bool CheckDay = false;
                         for (int i = 0; i < TempDate.Length; i++)
@@ -428,6 +426,7 @@ namespace NSClassDataBase
                 NSClassDataBase.SQLite.GET.GetDataFromTable(Query, "Dictionary", ref TempRecords,
                     new SQLiteParameter("@FPOLIC", FPOLIC),
                     new SQLiteParameter("@PlasticAPP", PlasticAPP));
+                if (TempRecords == "") TempRecords = "0";
                 return TempRecords;
             }
             //----------------------
@@ -495,7 +494,7 @@ namespace NSClassDataBase
                         CurOKATO = "94000";
                     }
 
-                    if (CurOGRN.Length < 5) return "";
+                    if (CurOGRN.Length < 6) return "";
                     if (CurOGRN.Substring(5, 1) == "(")
                     {
                         CurOGRN = CurOGRN.Remove(0, 6);
@@ -625,6 +624,8 @@ namespace NSClassDataBase
                     if (FirstEmty) TempIter += 1;
                     cbComboBox.Items.Clear();
                     if (FirstEmty) cbComboBox.Items.Add("");
+                    Array.Resize(ref ID, TempIter);
+                    Array.Resize(ref Name, TempIter);
                     if (TempRecords.Length != 0)
                     {
                         for (int TempIter2 = 0; TempIter2 < TempRecords.Length; TempIter2++)
@@ -708,6 +709,9 @@ namespace NSClassDataBase
                     if (FirstEmty) TempIter += 1;
                     cbComboBox.Items.Clear();
                     if (FirstEmty) cbComboBox.Items.Add("");
+                    Array.Resize(ref ID, TempIter);
+                    Array.Resize(ref COL1, TempIter);
+                    Array.Resize(ref COL2, TempIter);
                     if (TempRecords.Length != 0)
                     {
                         for (int TempIter2 = 0; TempIter2 < TempRecords.Length; TempIter2++)
@@ -753,6 +757,10 @@ namespace NSClassDataBase
                     if (FirstEmty) TempIter += 1;
                     cbComboBox.Items.Clear();
                     if (FirstEmty) cbComboBox.Items.Add("");
+                    Array.Resize(ref ID, TempIter);
+                    Array.Resize(ref COL1, TempIter);
+                    Array.Resize(ref COL2, TempIter);
+                    Array.Resize(ref COL3, TempIter);
                     if (TempRecords.Length != 0)
                     {
                         for (int TempIter2 = 0; TempIter2 < TempRecords.Length; TempIter2++)
@@ -800,6 +808,11 @@ namespace NSClassDataBase
                     if (FirstEmty) TempIter += 1;
                     cbComboBox.Items.Clear();
                     if (FirstEmty) cbComboBox.Items.Add("");
+                    Array.Resize(ref ID, TempIter);
+                    Array.Resize(ref COL1, TempIter);
+                    Array.Resize(ref COL2, TempIter);
+                    Array.Resize(ref COL3, TempIter);
+                    Array.Resize(ref COL4, TempIter);
                     if (TempRecords.Length != 0)
                     {
                         for (int TempIter2 = 0; TempIter2 < TempRecords.Length; TempIter2++)

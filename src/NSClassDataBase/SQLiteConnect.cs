@@ -31,8 +31,8 @@ namespace NSClassDataBase
         {
             // Treats Records and ColName as a grid: row i of Records holds values in the same
             // order as ColName. Field names match case-insensitively and without surrounding
-            // spaces.
-            if (Records.Count <= RowIndex)
+            // spaces. A row index outside the grid gives false.
+            if (Records.Count <= RowIndex || RowIndex < 0)
                 return false;
 
             // The first matching column wins, so with duplicate names only the first one can be
@@ -79,15 +79,15 @@ namespace NSClassDataBase
                 Connect.Open();
                 int i = 0;
                 var R = SQL.ExecuteReader();
-                // An unknown table yields no rows. ColName and ColType then keep whatever they
-                // held before, and the method still returns true.
+                // An unknown table yields no rows. ColName and ColType are then left empty, and
+                // the method still returns true.
+                Array.Resize(ref ColName, 0);
+                Array.Resize(ref ColType, 0);
                 if (R.HasRows)
                 {
                     foreach (var DR in R)
                     {
-                        // The arrays are resized one entry at a time. Existing entries past the
-                        // new column count are overwritten only up to that count and are otherwise
-                        // truncated.
+                        // The arrays grow one entry at a time.
                         Array.Resize(ref ColName, i + 1);
                         Array.Resize(ref ColType, i + 1);
                         ColName[i] = R["name"].ToString();
