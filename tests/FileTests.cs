@@ -1,4 +1,5 @@
 using System;
+using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
 using NSClassFile;
@@ -15,6 +16,13 @@ namespace NSClass.Tests
             var Missing = Path.Combine(Application.StartupPath, "no_such_file.png");
             Assert.Equal(32, NSClassFile.File.LoadImage(Png).Width);
             Assert.Null(NSClassFile.File.LoadImage(Missing));
+            using (new FileStream(Png, FileMode.Open, FileAccess.Read, FileShare.Read))
+            using (var Picture = NSClassFile.File.LoadImage(Png))
+            using (var Copy = new MemoryStream())
+            {
+                Picture.Save(Copy, Picture.RawFormat);
+                Assert.Equal(32, Image.FromStream(Copy).Width);
+            }
 
             Assert.Equal("", NSClassFile.File.CheckedOpenFile(Png));
             Assert.Equal("Файл не существует!", NSClassFile.File.CheckedOpenFile(Missing));

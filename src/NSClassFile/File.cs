@@ -20,11 +20,14 @@ namespace NSClassFile
             // caller.
             if (System.IO.File.Exists(Filename))
             {
-                var FileStream = new FileStream(Filename, FileMode.Open);
+                var FileStream = new FileStream(Filename, FileMode.Open, FileAccess.Read);
                 // GDI+ images loaded from a stream need that stream kept open for the image's
-                // whole lifetime. Here the stream is closed right after loading.
-                var Picture = Image.FromStream(FileStream);
+                // whole lifetime, so the image gets an in-memory copy of the file, and the file
+                // itself is closed at once, even when it is not an image.
+                var Memory = new MemoryStream();
+                FileStream.CopyTo(Memory);
                 FileStream.Close();
+                var Picture = Image.FromStream(Memory);
                 return Picture;
             }
 

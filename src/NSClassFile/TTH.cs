@@ -51,8 +51,8 @@ namespace NSClassFile
         public static string GetTTH(string Filename, int Method)
         {
             // When the file cannot be opened, a tray balloon reports the reason and "" is returned
-            // in place of a hash. The dialog is only built to hold the message text and is never
-            // shown.
+            // in place of a hash. The dialog is only built to hold the message text; it is never
+            // shown and is disposed once the text is taken.
             var Answer = File.CheckedOpenFile(Filename);
             if (Answer != "")
             {
@@ -70,6 +70,7 @@ namespace NSClassFile
                 NotifyAviable.Icon = ((Icon) (resources.GetObject("notifyUpdate.Icon")));
                 NotifyAviable.Visible = true;
                 NotifyAviable.BalloonTipText = NewDialog.Message.Text;
+                NewDialog.Dispose();
                 NotifyAviable.BalloonTipTitle = "КМС - Информационный Комплекс";
                 NotifyAviable.BalloonTipIcon = ToolTipIcon.Error;
                 NotifyAviable.ShowBalloonTip(1000);
