@@ -59,7 +59,12 @@ namespace NSClass.Tests
 
             var Archiver = Path.Combine(Application.StartupPath, "Plugins", "7z.exe");
             System.IO.File.Move(Archiver, Archiver + ".away");
-            try { Assert.Equal("Ошибка", SevenZip.AddToArchive(Archiver + ".away", Path.Combine(Folder, "a.7z"), "", "", true, "7z")); }
+            try
+            {
+                Assert.Equal("Ошибка", SevenZip.AddToArchive(Archiver + ".away", Path.Combine(Folder, "a.7z"), "", "", true, "7z"));
+                ArchiveFile.CreateArchiveWithTTH(Archiver + ".away", Folder, "Lost", "");
+                Assert.False(Directory.Exists(Path.Combine(Folder, "Lost")));
+            }
             finally { System.IO.File.Move(Archiver + ".away", Archiver); }
         }
 
@@ -70,15 +75,15 @@ namespace NSClass.Tests
             var Source = Path.Combine(Folder, "big.bin");
             System.IO.File.WriteAllBytes(Source, Noise(12 * 1024 * 1024, 2));
 
-            ArchiveFile.CreateArchiveWithTTH(Source, Folder, "Pack", "pw");
+            ArchiveFile.CreateArchiveWithTTH(Source, Folder, "Пакет", "pw");
 
-            var Parts = Directory.GetFiles(Path.Combine(Folder, "Pack"), "Pack.7z.*").OrderBy(P => P).ToArray();
+            var Parts = Directory.GetFiles(Path.Combine(Folder, "Пакет"), "Пакет.7z.*").OrderBy(P => P).ToArray();
             Assert.True(Parts.Length >= 2);
-            var List = XElement.Load(Path.Combine(Folder, "Pack", "Pack_PARTS_TTH.XML"));
+            var List = XElement.Load(Path.Combine(Folder, "Пакет", "Пакет_PARTS_TTH.XML"));
             Assert.Equal(Parts.Length.ToString(), (string)List.Attribute("ZIPFILES"));
             Assert.Equal(Parts.Select(Path.GetFileName), List.Elements("ZIP").Select(Z => (string)Z.Attribute("FILENAME")).OrderBy(N => N));
             foreach (var Zip in List.Elements("ZIP"))
-                Assert.Equal(NSClassFile.TTH.GetTTH(Path.Combine(Folder, "Pack", (string)Zip.Attribute("FILENAME"))), (string)Zip.Attribute("TTH"));
+                Assert.Equal(NSClassFile.TTH.GetTTH(Path.Combine(Folder, "Пакет", (string)Zip.Attribute("FILENAME"))), (string)Zip.Attribute("TTH"));
         }
     }
 }

@@ -24,8 +24,9 @@ namespace NSClassSevenZIP
 			if (Destination.Substring(Destination.Length - 1, 1) != @"\")
                 Destination = Destination + @"\";
             string ArchivePath = Destination + ArchiveName;
-            //1. Разбиваем файл
-            SevenZip.AddToArchive(FileForArchive, ArchivePath + @"\" + ArchiveName, Password, "10", false, "7z");
+            //1. Разбиваем файл; если упаковка не удалась, список частей не пишется
+            if (SevenZip.AddToArchive(FileForArchive, ArchivePath + @"\" + ArchiveName, Password, "10", false, "7z") != "")
+                return;
 
             if (Destination.Substring(Destination.Length - 1, 1) != @"\")
                 Destination = Destination + @"\";
@@ -52,7 +53,8 @@ namespace NSClassSevenZIP
                 XMLBlocks= XMLBlocks+ "<ZIP FILENAME=\"" + parts[i] + "\" TTH=\"" + tth + "\" />";
             }
             XMLBlocks = XMLBlocks + "</PARTS>";
-            File.AppendAllText(ArchivePath + @"\" + ArchiveName + @"_PARTS_TTH.XML", XMLBlocks);
+            // Written in the windows-1251 encoding that the XML declaration names.
+            File.AppendAllText(ArchivePath + @"\" + ArchiveName + @"_PARTS_TTH.XML", XMLBlocks, System.Text.Encoding.GetEncoding(1251));
         }
 
     }

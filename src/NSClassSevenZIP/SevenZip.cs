@@ -146,7 +146,8 @@ namespace NSClassSevenZIP
 				// unattended run does not stop and wait.
 				startInfo.Arguments = " x";
 				startInfo.Arguments += " -y ";
-				if (Password != "") startInfo.Arguments += " -p" + QuotePassword(Password) + " ";
+				// Trimmed as in AddToArchive, so the password that packed an archive opens it.
+				if (Password.Trim() != "") startInfo.Arguments += " -p" + QuotePassword(Password.Trim()) + " ";
 				startInfo.Arguments += " \"" + archiveName + "\"";
                 startInfo.Arguments += " -o" + "\"" + outputFolder + "\"";
                 if (isHide)
