@@ -54,6 +54,8 @@ namespace NSClass.Tests
         [Fact]
         public void SettingsKeepCaseInsensitiveIdsAndQuotes()
         {
+            Directory.CreateDirectory(Bases.Folder);
+            foreach (var Old in Directory.GetFiles(Bases.Folder, "Settings.db3*")) System.IO.File.Delete(Old);
             Assert.Equal("", SQLite.Settings.Load("Alpha"));
             Assert.True(SQLite.Settings.Save("Alpha", "it's \"quoted\""));
             Assert.Equal("it's \"quoted\"", SQLite.Settings.Load("ALPHA"));

@@ -92,6 +92,20 @@ namespace NSClass.Tests
             FTP.Delete("up/new.txt", Server.Address, "user", "secret", ref Text, ref Code);
             Assert.Equal("", Text);
             Assert.False(System.IO.File.Exists(Path.Combine(Server.Root, "up", "new.txt")));
+            var Away = Path.Combine(Application.StartupPath, "ftp_away");
+            if (Directory.Exists(Away)) Directory.Delete(Away, true);
+            Directory.CreateDirectory(Away);
+            foreach (var Folder in Directory.GetDirectories(Server.Root)) Directory.Move(Folder, Path.Combine(Away, Path.GetFileName(Folder)));
+            try
+            {
+                Assert.Empty(Ftp.GetFileList(Server.Address, "user", "secret", ref Message, ref Status));
+                Assert.Empty(Ftp.GetFilesDetailList(Server.Address, "user", "secret", ref Message, ref Status));
+                Assert.Equal("0", Status.Text);
+            }
+            finally
+            {
+                foreach (var Folder in Directory.GetDirectories(Away)) Directory.Move(Folder, Path.Combine(Server.Root, Path.GetFileName(Folder)));
+            }
         }
     }
 
@@ -105,6 +119,10 @@ namespace NSClass.Tests
             this.Server = Server;
             Server.Files["page.txt"] = System.Text.Encoding.UTF8.GetBytes("Привет");
             Server.Files["data.bin"] = Body;
+            Server.Files["chunked.bin"] = Body;
+            Server.Chunked["chunked.bin"] = true;
+            Server.Files["failing.bin"] = Body;
+            Server.Failing["failing.bin"] = true;
         }
 
         private static string Local(string Name)
@@ -165,6 +183,11 @@ namespace NSClass.Tests
             Assert.True(Complete);
             Assert.Equal(Body.Length, Received);
             Assert.Equal(Body.Length, Total);
+
+            var Dest = Local("failing.bin");
+            Assert.False(new HTTP().HTTPDownLoadFile(Server.Url("failing.bin"), Dest, ref Received, ref Total, "", ref Log, ref Complete));
+            Assert.True(Complete);
+            Assert.False(System.IO.File.Exists(Dest));
         }
 
         [Fact]
@@ -184,6 +207,18 @@ namespace NSClass.Tests
             Status.Text = "";
             Assert.False(HTTP.HTTPDownLoadFile(Server.Url("none.bin"), Local("none.bin"), ref Progress, ref Log, ref Status));
             Assert.Equal("2", Status.Text);
+
+            Status.Text = "";
+            Dest = Local("chunked.bin");
+            Assert.True(HTTP.HTTPDownLoadFile(Server.Url("chunked.bin"), Dest, ref Progress, ref Log, ref Status));
+            Assert.Equal("0", Status.Text);
+            Assert.Equal(Body, System.IO.File.ReadAllBytes(Dest));
+
+            Status.Text = "";
+            Dest = Local("failing.bin");
+            Assert.False(HTTP.HTTPDownLoadFile(Server.Url("failing.bin"), Dest, ref Progress, ref Log, ref Status));
+            Assert.Equal("2", Status.Text);
+            Assert.False(System.IO.File.Exists(Dest));
         }
     }
 }

@@ -55,10 +55,15 @@ namespace NSClass.Tests
         }
     }
 
-    /// <summary>An HTTP server inside the test process: GET and HEAD of Files, with Content-Length; 404 otherwise.</summary>
+    /// <summary>
+    /// An HTTP server inside the test process: GET and HEAD of Files, with Content-Length (none for
+    /// the names in Chunked), and 500 to a GET of the names in Failing; 404 otherwise.
+    /// </summary>
     public sealed class HttpServer : IDisposable
     {
         public readonly ConcurrentDictionary<string, byte[]> Files = new ConcurrentDictionary<string, byte[]>();
+        public readonly ConcurrentDictionary<string, bool> Chunked = new ConcurrentDictionary<string, bool>();
+        public readonly ConcurrentDictionary<string, bool> Failing = new ConcurrentDictionary<string, bool>();
         public readonly ConcurrentDictionary<string, int> Gets = new ConcurrentDictionary<string, int>();
         public readonly string Prefix;
         private readonly HttpListener Listener = new HttpListener();
@@ -82,8 +87,10 @@ namespace NSClass.Tests
                 var Response = Context.Response;
                 if (Files.TryGetValue(Name, out var Body))
                 {
-                    Response.ContentLength64 = Body.Length;
-                    if (Context.Request.HttpMethod == "GET")
+                    if (Chunked.ContainsKey(Name)) Response.SendChunked = true;
+                    else Response.ContentLength64 = Body.Length;
+                    if (Context.Request.HttpMethod == "GET" && Failing.ContainsKey(Name)) Response.StatusCode = 500;
+                    else if (Context.Request.HttpMethod == "GET")
                     {
                         Gets.AddOrUpdate(Name, 1, (Key, Count) => Count + 1);
                         Response.OutputStream.Write(Body, 0, Body.Length);

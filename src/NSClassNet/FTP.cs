@@ -27,6 +27,8 @@ namespace NSClassNet
             // Reset before the try, so that a failed call leaves the progress counter at zero
             // rather than at a value from an earlier call.
             UploadSize = 0;
+            FileStream ObjStream = null;
+            Stream ObjRequestStream = null;
             try
             {
                 // FileInfo does not open the file. A missing source only fails later, at Length or
@@ -52,9 +54,9 @@ namespace NSClassNet
                 const int intBuffLength = 2048;
                 var ByteBuffer = new byte[intBuffLength];
                 ////Here using the FileStream to read the file
-                var ObjStream = ObjFileInf.OpenRead();
+                ObjStream = ObjFileInf.OpenRead();
                 ////It is different from normal stream because it just creates a stream and using this stream we are transferring the file to the FTP server
-                var ObjRequestStream = ObjWebRequest.GetRequestStream();
+                ObjRequestStream = ObjWebRequest.GetRequestStream();
 
                 ////Here I am reading the file if there is no data into it then I would know that I have
                 ////read the complete file and would go out of the loop
@@ -89,6 +91,9 @@ namespace NSClassNet
             }
             catch (Exception ex)
             {
+                // The streams opened so far are closed on failure too.
+                if (ObjStream != null) ObjStream.Close();
+                try { if (ObjRequestStream != null) ObjRequestStream.Close(); } catch { }
                 Status = "1";
                 Message = ex.Message;
                 return false;
@@ -116,6 +121,7 @@ namespace NSClassNet
 
             // The URI is built before the try, so a malformed server or path throws to the caller
             // instead of being reported through the labels.
+            FileStream ObjFileStream = null;
             try
             {
                 // The SIZE request uses a backslash separator while the RETR URI uses "/". If SIZE
@@ -125,7 +131,7 @@ namespace NSClassNet
                     ref Status);
                 ////Creating a file on the Local Hard drive
                 ////The file would be created at the destination specified and its name would be as specified in FileName Variable
-                var ObjFileStream = new FileStream(Destination + @"\" + FileName, FileMode.Create);
+                ObjFileStream = new FileStream(Destination + @"\" + FileName, FileMode.Create);
                 ////Here ObjUri is the Uri value which was assigned above
                 FtpWebRequest ObjWebRequest;
                 // The local file is created (or truncated) before the server is contacted. A
@@ -176,9 +182,9 @@ namespace NSClassNet
                     DownloadSize = DownloadSize + ByteBuffer.Length;
                 }
 
-                // The final progress value is the size reported by SIZE. That is 0 if the SIZE
+                // The final progress value is the number of bytes written, also when the SIZE
                 // request failed.
-                DownloadSize = TotalSize;
+                DownloadSize = ObjFileStream.Length;
                 ObjResponseStream.Close();
                 ObjFileStream.Close();
                 ObjWebResponse.Close();
@@ -190,8 +196,9 @@ namespace NSClassNet
             }
             catch (Exception exc)
             {
-                // Removes the partial or empty local file so that a failed download leaves nothing
-                // behind.
+                // Closes and removes the partial or empty local file so that a failed download
+                // leaves nothing behind.
+                if (ObjFileStream != null) ObjFileStream.Close();
                 if (File.Exists(Destination + @"\" + FileName))
                 {
                     try
@@ -250,15 +257,14 @@ namespace NSClassNet
                     c = streamReader.ReadLine();
                 }
 
-                // Drops the trailing newline so Split produces no empty last element. For an empty
-                // listing LastIndexOf returns -1, Remove throws, and the method returns null
-                // through the catch.
-                builder.Remove(builder.ToString().LastIndexOf('\n'), 1);
+                // Drops the trailing newline so Split produces no empty last element. An empty
+                // listing gives an empty array.
+                if (builder.Length > 0) builder.Remove(builder.ToString().LastIndexOf('\n'), 1);
                 streamReader.Close();
                 Response.Close();
                 Status.Text = "0";
                 Message.Text = "Готово!";
-                return builder.ToString().Split('\n');
+                return builder.Length > 0 ? builder.ToString().Split('\n') : new string[0];
             }
             catch (Exception ex)
             {
@@ -283,8 +289,8 @@ namespace NSClassNet
             ref string Message,
             ref string Status)
         {
-            // Deletes a file with DELE. Only failure is reported, by writing the exception text to
-            // Message. Status is never set.
+            // Deletes a file with DELE. Status is "0" on success; on failure it is "1" and the
+            // exception text goes to Message.
             try
             {
                 // fileName is a path relative to the server root. It may include folders separated
@@ -318,9 +324,11 @@ namespace NSClassNet
                 sr.Close();
                 Datastream.Close();
                 ObjFtpWebResponse.Close();
+                Status = "0";
             }
             catch (Exception ex)
             {
+                Status = "1";
                 Message = ex.Message;
             }
         }
@@ -491,12 +499,12 @@ namespace NSClassNet
                 }
 
                 ////The above would give the list of the files. We just need to return the array which can be displayed over the listview.
-                builder.Remove(builder.ToString().LastIndexOf("\n"), 1);
+                if (builder.Length > 0) builder.Remove(builder.ToString().LastIndexOf("\n"), 1);
                 ObjStreamReader.Close();
                 ObjWebResponse.Close();
                 Status.Text = "0";
                 Message.Text = "Готово!";
-                return builder.ToString().Split('\n');
+                return builder.Length > 0 ? builder.ToString().Split('\n') : new string[0];
             }
             catch (Exception exc)
             {

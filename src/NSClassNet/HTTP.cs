@@ -106,8 +106,8 @@ namespace NSClassNet
         }
        
         /// <summary>
-        /// Runs the ref overload on a worker task and pumps UI messages every 300 ms while the task
-        /// is Running. Returns the worker's result, or false if it threw.
+        /// Runs the ref overload on a worker task and pumps UI messages every 300 ms until the task
+        /// has completed. Returns the worker's result, or false if it threw.
         /// </summary>
         public bool HTTPDownLoadFile(Uri uri, string Destination, string TTH)
         {
@@ -129,7 +129,7 @@ namespace NSClassNet
                 });
                 DLT.Start();
                 Thread.Sleep(300);
-                while (DLT.Status == TaskStatus.Running)
+                while (!DLT.IsCompleted)
                 {
                     Thread.Sleep(300);
                     Application.DoEvents();
@@ -219,7 +219,8 @@ namespace NSClassNet
 			if (((WFS > 0) || (WFS < 1)) & (fs != WFS))
 			{
 				client.DownloadProgressChanged += (s, e) => webClient_DownloadProgressChanged(s, e, ref HTTPLog, ref CurrentDL, ref CurTotalDL);
-				client.DownloadFileCompleted += (s, e) => webClient_DownloadFileCompleted(s, e, ref DLComplete);
+				Exception DLError = null;
+				client.DownloadFileCompleted += (s, e) => { DLError = e.Error; webClient_DownloadFileCompleted(s, e, ref DLComplete); };
 				client.Headers.Add("user-agent", "Mozilla/5.0 (X11; Linux x86_64) AppleWebKit/537.36 (KHTML, like Gecko) Chrome/61.0.3163.100 YaBrowser/17.10.1.1202 (beta) Yowser/2.5 Safari/537.36");
 				client.DownloadFileAsync(Source, Dest);
 
@@ -236,6 +237,8 @@ namespace NSClassNet
                 }
 				IsComplete = DLComplete;
 				client.Dispose();
+				// A download that ended in an error fails in the catch below.
+				if (DLError != null) throw DLError;
 			}
 			else
 			{
@@ -285,15 +288,15 @@ namespace NSClassNet
 			catch(Exception ex)
 			{
 				FileInfo DestFile = new FileInfo(Dest);
+				Log = TempLog + "Загрузка не удалась: " + ex.Message;
+				NSClassFile.Log.SaveLog("E", Log, "NSClassNet");
+				client.Dispose();
 				if (DestFile.Exists)
 				{
-					Log = TempLog + "Загрузка не удалась: " + ex.Message;
-					NSClassFile.Log.SaveLog("E", Log, "NSClassNet");
-					client.Dispose();
 					try{DestFile.Delete();}catch{};
-					IsComplete = true;
-					return false;
 				}
+				IsComplete = true;
+				return false;
 			}
 			IsComplete = true;
             return true;
@@ -340,9 +343,10 @@ namespace NSClassNet
             FileInfo DestFile = new FileInfo(GlobDestination);
             if (DestFile.Exists)
             {
-                // Completion repeats the HEAD request. A size mismatch sets Status "2" and deletes
-                // the file.
-                if (NSClassFile.File.GetFileSize(GlobDestination) != NSClassNet.HTTP.GetFileSize(GlobSource))
+                // Completion repeats the HEAD request. An error, or a size mismatch where the
+                // server reports a size (not -1), sets Status "2" and deletes the file.
+                long SourceSize = NSClassNet.HTTP.GetFileSize(GlobSource);
+                if (e.Error != null || (SourceSize != -1 && NSClassFile.File.GetFileSize(GlobDestination) != SourceSize))
                 {
                     GlobLog.Text = "Загрузка не удалась.";
                     GlobStatus.Text = "2";
@@ -354,6 +358,11 @@ namespace NSClassNet
                     GlobStatus.Text = "0";
                     GlobLog.Text = "ОК!";
                 }
+            }
+            else
+            {
+                GlobLog.Text = "Загрузка не удалась.";
+                GlobStatus.Text = "2";
             }
         }
 
@@ -398,7 +407,8 @@ namespace NSClassNet
             long srcfs = 0;
   
             fs = NSClassFile.File.GetFileSize(Dest);
-            // Unlike the instance overload, a server size of 0 stops here without trying.
+            // Unlike the instance overload, a server size of 0 stops here without trying. A size
+            // the server does not report (-1) is downloaded.
             srcfs = NSClassNet.HTTP.GetFileSize(Source);
 
             if (srcfs == 0)
@@ -410,7 +420,7 @@ namespace NSClassNet
 
             try 
               {
-              if (((srcfs > 0) ) & (fs != srcfs))
+              if (((srcfs > 0) || (srcfs == -1)) & (fs != srcfs))
                 {
                     client.Headers.Add("user-agent", "Mozilla/4.0 (compatible; MSIE 6.0; Windows NT 5.2; .NET CLR 1.0.3705;)");
                     client.DownloadFileAsync(Source, Dest);
@@ -441,7 +451,8 @@ namespace NSClassNet
 				}
 
 			}
-            return true;
+            // Status "0" is set only by a download that completed with the right size.
+            return Status.Text == "0";
         }
 	}
 }
