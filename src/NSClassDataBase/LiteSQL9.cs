@@ -81,6 +81,7 @@ namespace NSClassDataBase
             cnDel.Open();
             sql_cmd.ExecuteNonQuery();
             cnDel.Close();
+            sql_cmd.Dispose();
 
 
             sql_cmd = new SQLiteCommand(strIns, cnDel);
@@ -89,6 +90,8 @@ namespace NSClassDataBase
             cnDel.Open();
             sql_cmd.ExecuteNonQuery();
             cnDel.Close();
+            sql_cmd.Dispose();
+            cnDel.Dispose();
 
             return true;
         }
