@@ -209,12 +209,14 @@ namespace NSClassSevenZIP
 				// Index 1 is "Показать расширенную ошибку", which opens the full exception text.
 				if (f.UserAnswer.SelectedIndex == 1)
                     {
+					f.Dispose();
 					f = new FDialog();
 					f.DlgIcon.ImageLocation = Application.StartupPath + @"\Image\IconsDialog\Error.png";
 					f.Message.AppendText(err.ToString());
 					f.UserAnswer.Items.Add("- ОК.");
 					f.ShowDialog();
 				}
+				f.Dispose();
 				return false;
 			}
 		}
