@@ -71,8 +71,14 @@ namespace NSClass.Tests
                 Assert.Equal("06.03.2024", SQLite.GET.GetWorkDay("09.03.2024", -2));
                 Assert.Equal("07.03.2024", SQLite.GET.GetWorkDay("09.03.2024", -1));
                 Assert.Equal("", SQLite.GET.GetWorkDay("not a date", 2));
+                Assert.True(SQLite.ExecSQL("Dictionary", "DELETE FROM Holidays"));
+                Assert.Equal("08.03.2024", SQLite.GET.GetWorkDay("07.03.2024", 2));
             }
-            finally { Thread.CurrentThread.CurrentCulture = Culture; }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = Culture;
+                SQLite.ExecSQL("Dictionary", "DELETE FROM Holidays; INSERT INTO Holidays VALUES (" + Bases.UnixTime(2024, 3, 8) + ")");
+            }
         }
 
         [Fact]

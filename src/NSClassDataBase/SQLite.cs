@@ -362,7 +362,7 @@ namespace NSClassDataBase
             {
                 try
                 {
-                    string[] TempDate = new string[1];
+                    string[] TempDate = new string[0];
                     int CounterDay = 0;
                     if (DayCount > 0) CounterDay = 1;
                     DateTime BeginDate = DateTime.Parse(StartDate);
