@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using NSClassNet;
 using Xunit;
@@ -98,7 +99,10 @@ namespace NSClass.Tests
             foreach (var Folder in Directory.GetDirectories(Server.Root)) Directory.Move(Folder, Path.Combine(Away, Path.GetFileName(Folder)));
             try
             {
-                Assert.Empty(Ftp.GetFileList(Server.Address, "user", "secret", ref Message, ref Status));
+                // A failed listing shows a modal message box, so the call runs on its own thread.
+                var Listed = Task.Run(() => Ftp.GetFileList(Server.Address, "user", "secret", ref Message, ref Status));
+                Assert.True(Listed.Wait(20000));
+                Assert.Empty(Listed.Result);
                 Assert.Empty(Ftp.GetFilesDetailList(Server.Address, "user", "secret", ref Message, ref Status));
                 Assert.Equal("0", Status.Text);
             }
