@@ -73,25 +73,25 @@ namespace NSClassDataBase
 
             string sFile = Application.StartupPath + "\\db\\Settings.db3";
 
-            var cnDel = new SQLiteConnection(string.Format("Data Source={0};", sFile));
+            var cnn = new SQLiteConnection(string.Format("Data Source={0};", sFile));
 
-            SQLiteCommand sql_cmd = new SQLiteCommand(strDel, cnDel);
+            SQLiteCommand sql_cmd = new SQLiteCommand(strDel, cnn);
             sql_cmd.Parameters.AddWithValue("@id", VarName ?? "");
 
-            cnDel.Open();
+            cnn.Open();
             sql_cmd.ExecuteNonQuery();
-            cnDel.Close();
+            cnn.Close();
             sql_cmd.Dispose();
 
 
-            sql_cmd = new SQLiteCommand(strIns, cnDel);
+            sql_cmd = new SQLiteCommand(strIns, cnn);
             sql_cmd.Parameters.AddWithValue("@value", Value ?? "");
             sql_cmd.Parameters.AddWithValue("@id", VarName ?? "");
-            cnDel.Open();
+            cnn.Open();
             sql_cmd.ExecuteNonQuery();
-            cnDel.Close();
+            cnn.Close();
             sql_cmd.Dispose();
-            cnDel.Dispose();
+            cnn.Dispose();
 
             return true;
         }
@@ -108,8 +108,6 @@ namespace NSClassDataBase
                 //Удаляем лишние символы из серии на всякий случай
                 DocSer = DocSer.Replace(" ", "");
 
-                string sB = DocNum;
-
 
                 string pathToBannedFile = Application.StartupPath + "\\db\\CSV\\BannedDocs" + DocSer + ".csv";
 
@@ -125,7 +123,7 @@ namespace NSClassDataBase
 
                 foreach (string line in System.IO.File.ReadLines(pathToBannedFile, System.Text.Encoding.GetEncoding(1251)))
                 {
-                    if (line == sB)
+                    if (line == DocNum)
                     {
                         return true;
                     }

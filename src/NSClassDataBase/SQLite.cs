@@ -408,7 +408,6 @@ namespace NSClassDataBase
             {
                 string Query = "SELECT EventID FROM Events WHERE TIP_OP = @TIP_OP AND RSMO = CAST(@RSMO AS NUMERIC) and RPOLIC = CAST(@RPOLIC AS NUMERIC)";
                 Query += " order by Priority limit 1 ";
-                int Counter = 0;
                 string TempRecords = "";
                 NSClassDataBase.SQLite.GET.GetDataFromTable(Query, "Dictionary", ref TempRecords,
                     new SQLiteParameter("@TIP_OP", TIP_OP),
@@ -421,7 +420,6 @@ namespace NSClassDataBase
             {
                 if (PlasticAPP == "") PlasticAPP = "0";
                 string Query = "SELECT FormPolicID FROM FormPolic WHERE FPOLIC = CAST(@FPOLIC AS NUMERIC) AND PlasticAPP = CAST(@PlasticAPP AS NUMERIC) limit 1 ";
-                int Counter = 0;
                 string TempRecords = "0";
                 NSClassDataBase.SQLite.GET.GetDataFromTable(Query, "Dictionary", ref TempRecords,
                     new SQLiteParameter("@FPOLIC", FPOLIC),
@@ -452,7 +450,6 @@ namespace NSClassDataBase
 
                 }
 
-                TempW = null;
                 TempW = new string[0];
                 Query = "SELECT W FROM IM WHERE IM =\"" + IM.Replace("\"", "\"\"") + "\"";
                 NSClassDataBase.SQLite.GET.GetDataFromTable(Query, "Names", ref TempW);
@@ -501,13 +498,10 @@ namespace NSClassDataBase
                         CurOGRN = CurOGRN.Replace(")", "");
                     }
 
-                    NSMain.FMain Main = (NSMain.FMain)System.Windows.Forms.Application.OpenForms["FMain"];
-
                     string Query = "SELECT " + CurField + " FROM F002 Where OGRN = @OGRN" +
                                    " and TF_OKATO = CAST(@OKATO AS NUMERIC)";
                     try
                     {
-                        int TempIter = 0;
                         string Records = "";
                         NSClassDataBase.SQLite.GET.GetDataFromTable(Query, "Dictionary", ref Records,
                             new SQLiteParameter("@OGRN", CurOGRN.Trim()),
@@ -687,9 +681,8 @@ namespace NSClassDataBase
 
                     return true;
                 }
-                catch (Exception ex)
+                catch
                 {
-                    string StrMessage = ex.Message;
                     return false;
                 }
 
@@ -735,9 +728,8 @@ namespace NSClassDataBase
 
                     return true;
                 }
-                catch (Exception ex)
+                catch
                 {
-                    string StrMessage = ex.Message;
                     return false;
                 }
 
@@ -786,9 +778,8 @@ namespace NSClassDataBase
 
                     return true;
                 }
-                catch (Exception ex)
+                catch
                 {
-                    string StrMessage = ex.Message;
                     return false;
                 }
 
@@ -840,9 +831,8 @@ namespace NSClassDataBase
 
                     return true;
                 }
-                catch (Exception ex)
+                catch
                 {
-                    string StrMessage = ex.Message;
                     return false;
                 }
 
@@ -856,7 +846,6 @@ namespace NSClassDataBase
                 string[] TempColType = new string[0];
                 string[] TempRecords = new string[0];
                 string TempRegionName = "";
-                NSMain.FMain Main = (NSMain.FMain)System.Windows.Forms.Application.OpenForms["FMain"];
                 string Query = "";
                 try
                 {
@@ -1043,7 +1032,6 @@ namespace NSClassDataBase
 
                     }
 
-                    int counter = 0;
                     MRecords.Clear();
                     if (mSQLiteDataReader.HasRows)
                     {
@@ -1057,7 +1045,6 @@ namespace NSClassDataBase
                             }
                             MRecords.Add(TempRecords);
 
-                            counter++;
                         }
 
                     }
@@ -1280,18 +1267,15 @@ namespace NSClassDataBase
                 {
                     Record = "";
 
-                    mSQLiteConnection.DefaultTimeout = 300;
                     mSQLiteConnection.Open();
                     SQLiteDataReader mSQLiteDataReader = mSQLiteCommand.ExecuteReader();
 
-                    int counter = 0;
                     if (mSQLiteDataReader.HasRows)
                     {
                         foreach (System.Data.Common.DbDataRecord row in mSQLiteDataReader)
                         {
                             Record = row[0].ToString();
 
-                            counter++;
                         }
 
                     }
@@ -1302,7 +1286,6 @@ namespace NSClassDataBase
                 }
                 catch (Exception ex)
                 {
-                    string TempErr = ex.Message;
                     mSQLiteCommand.Dispose();
                     mSQLiteConnection.Dispose();
                     NSDialog.FDialog ShowDialogError = new NSDialog.FDialog();
@@ -1375,7 +1358,6 @@ namespace NSClassDataBase
             //--------
             public static string GetInfoByID(string CurFileBase, string CurTable, string CurField, string CurFieldID, string CurID)
             {
-                NSMain.FMain Main = (NSMain.FMain)System.Windows.Forms.Application.OpenForms["FMain"];
                 string Query = "";
                 try
                 {
@@ -1429,7 +1411,6 @@ namespace NSClassDataBase
             //--------
             public static string GetInfoByID(string CurFileBase, string CurTable, string CurField, string CurFieldID1, string CurID1, string CurFieldID2, string CurID2)
             {
-                NSMain.FMain Main = (NSMain.FMain)System.Windows.Forms.Application.OpenForms["FMain"];
                 string Query = "";
                 try
                 {

@@ -46,19 +46,19 @@ namespace NSClassDataBase
                 }
             }
 
-            var D = new FDialog();
-            D.DlgIcon.ImageLocation = Application.StartupPath + @"\Image\IconsDialog\Warning.png";
-            D.Message.AppendText("При парсировании записи из базы не найдено требуемое поле для внесения изменения: " +
+            var FieldDialog = new FDialog();
+            FieldDialog.DlgIcon.ImageLocation = Application.StartupPath + @"\Image\IconsDialog\Warning.png";
+            FieldDialog.Message.AppendText("При парсировании записи из базы не найдено требуемое поле для внесения изменения: " +
                                  FieldName + ". ");
-            D.Message.AppendText("\r\nДоступные поля: ");
+            FieldDialog.Message.AppendText("\r\nДоступные поля: ");
             for (var i = 0; ColName.Length > i; i++)
             {
-                if (i > 0) D.Message.AppendText(", ");
-                D.Message.AppendText(ColName[i]);
+                if (i > 0) FieldDialog.Message.AppendText(", ");
+                FieldDialog.Message.AppendText(ColName[i]);
             }
 
-            D.UserAnswer.Items.Add("- Сообщу администратору.");
-            D.ShowDialog();
+            FieldDialog.UserAnswer.Items.Add("- Сообщу администратору.");
+            FieldDialog.ShowDialog();
             return false;
         }
 
@@ -78,20 +78,20 @@ namespace NSClassDataBase
                     Connect);
                 Connect.Open();
                 int i = 0;
-                var R = SQL.ExecuteReader();
+                var Reader = SQL.ExecuteReader();
                 // An unknown table yields no rows. ColName and ColType are then left empty, and
                 // the method still returns true.
                 Array.Resize(ref ColName, 0);
                 Array.Resize(ref ColType, 0);
-                if (R.HasRows)
+                if (Reader.HasRows)
                 {
-                    foreach (var DR in R)
+                    foreach (var DR in Reader)
                     {
                         // The arrays grow one entry at a time.
                         Array.Resize(ref ColName, i + 1);
                         Array.Resize(ref ColType, i + 1);
-                        ColName[i] = R["name"].ToString();
-                        ColType[i] = R["type"].ToString();
+                        ColName[i] = Reader["name"].ToString();
+                        ColType[i] = Reader["type"].ToString();
                         i++;
                     }
                 }
@@ -158,12 +158,12 @@ namespace NSClassDataBase
                 return "";
             if (RowIndex < 0)
             {
-                var D = new FDialog();
-                D.DlgIcon.ImageLocation = Application.StartupPath + @"\Image\IconsDialog\Warning.png";
-                D.Message.AppendText("Для парсировании записи передан отрицательный индекс для поля " +
+                var IndexDialog = new FDialog();
+                IndexDialog.DlgIcon.ImageLocation = Application.StartupPath + @"\Image\IconsDialog\Warning.png";
+                IndexDialog.Message.AppendText("Для парсировании записи передан отрицательный индекс для поля " +
                                      FieldName + ". ");
-                D.UserAnswer.Items.Add("- Сообщу администратору.");
-                D.ShowDialog();
+                IndexDialog.UserAnswer.Items.Add("- Сообщу администратору.");
+                IndexDialog.ShowDialog();
                 return "";
             }
 
@@ -194,11 +194,11 @@ namespace NSClassDataBase
             // Values returned by column index are trimmed, unlike GetRecord by field name.
             if (Records.Count <= RowIndex)
             {
-                var D = new FDialog();
-                D.DlgIcon.ImageLocation = Application.StartupPath + @"\Image\IconsDialog\Warning.png";
-                D.Message.AppendText("При парсировании записи из базы указан индекс строки больше чем их общее количество. ");
-                D.UserAnswer.Items.Add("- Сообщу администратору.");
-                D.ShowDialog();
+                var RowDialog = new FDialog();
+                RowDialog.DlgIcon.ImageLocation = Application.StartupPath + @"\Image\IconsDialog\Warning.png";
+                RowDialog.Message.AppendText("При парсировании записи из базы указан индекс строки больше чем их общее количество. ");
+                RowDialog.UserAnswer.Items.Add("- Сообщу администратору.");
+                RowDialog.ShowDialog();
                 return "";
             }
 
