@@ -27,8 +27,7 @@ namespace NSClassFile
                 var Memory = new MemoryStream();
                 FileStream.CopyTo(Memory);
                 FileStream.Close();
-                var Picture = Image.FromStream(Memory);
-                return Picture;
+                return Image.FromStream(Memory);
             }
 
             return null;
@@ -49,8 +48,7 @@ namespace NSClassFile
                 if (!System.IO.File.Exists(Filename))
                     return "Файл не существует!";
                 var TestStream = new FileStream(Filename, FileMode.Open, FileAccess.Read, FileShare.Read);
-                if (TestStream != null)
-                    TestStream.Close();
+                TestStream.Close();
                 return "";
             }
             catch (Exception e)

@@ -66,37 +66,33 @@ namespace NSClassFile
                 var resources = new System.ComponentModel.ComponentResourceManager(typeof(FMain));
                 // A new tray icon is created on every failure; a timer disposes it once its balloon
                 // has had its time (Mono does not raise BalloonTipClosed when the balloon times out).
-                var NotifyAviable = new NotifyIcon();
-                NotifyAviable.Icon = ((Icon) (resources.GetObject("notifyUpdate.Icon")));
-                NotifyAviable.Visible = true;
-                NotifyAviable.BalloonTipText = NewDialog.Message.Text;
+                var TrayIcon = new NotifyIcon();
+                TrayIcon.Icon = (Icon) resources.GetObject("notifyUpdate.Icon");
+                TrayIcon.Visible = true;
+                TrayIcon.BalloonTipText = NewDialog.Message.Text;
                 NewDialog.Dispose();
-                NotifyAviable.BalloonTipTitle = "КМС - Информационный Комплекс";
-                NotifyAviable.BalloonTipIcon = ToolTipIcon.Error;
-                NotifyAviable.ShowBalloonTip(1000);
+                TrayIcon.BalloonTipTitle = "КМС - Информационный Комплекс";
+                TrayIcon.BalloonTipIcon = ToolTipIcon.Error;
+                TrayIcon.ShowBalloonTip(1000);
                 var HideTimer = new Timer { Interval = 1000 };
-                HideTimer.Tick += (sender, e) => { HideTimer.Dispose(); NotifyAviable.Dispose(); };
+                HideTimer.Tick += (sender, e) => { HideTimer.Dispose(); TrayIcon.Dispose(); };
                 HideTimer.Start();
                 return "";
             }
 
-            var time = DateTime.Now;
             // If Method is not 0, 1 or 2, none of the cases run. The hash then stays this one-byte
             // array and its Base32 string is returned.
             var TTH = new byte[1];
             switch (Method)
             {
                 case THEX_THREADED:
-                    var T = new ThexThreaded();
-                    TTH = T.GetTTH_Value(Filename);
+                    TTH = new ThexThreaded().GetTTH_Value(Filename);
                     break;
                 case THEX_OPTIMIZED:
-                    var O = new ThexOptimized();
-                    TTH = O.GetTTH(Filename);
+                    TTH = new ThexOptimized().GetTTH(Filename);
                     break;
                 case THEX:
-                    var S = new Thex();
-                    TTH = S.GetTTH(Filename);
+                    TTH = new Thex().GetTTH(Filename);
                     break;
             }
 
