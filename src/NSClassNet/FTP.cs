@@ -43,8 +43,7 @@ namespace NSClassNet
                 // Each upload closes its control connection when the request completes, instead of
                 // leaving it pooled for reuse.
                 ObjWebRequest.KeepAlive = false;
-                // "STOR" is the literal value of WebRequestMethods.Ftp.UploadFile.
-                ObjWebRequest.Method = "STOR";
+                ObjWebRequest.Method = WebRequestMethods.Ftp.UploadFile;
                 // Binary mode sends the bytes unchanged, so line endings in text files are not
                 // rewritten during transfer.
                 ObjWebRequest.UseBinary = true;
@@ -139,17 +138,17 @@ namespace NSClassNet
                 // delete.
                 ObjWebRequest = (FtpWebRequest) WebRequest.Create(ObjUri);
                 ////To specify the command to be sent to the server. 
-                ObjWebRequest.Method = "RETR";
+                ObjWebRequest.Method = WebRequestMethods.Ftp.DownloadFile;
                 ////To specify the type of connection with the server.
                 ////If set to true the connection will be closed after the request is completed
                 ////If set to false the connection is kept alive after the request is completed.
                 ObjWebRequest.KeepAlive = true;
                 ////No proxy for the Web request. 
                 ObjWebRequest.Proxy = null;
-                // Passive mode makes the client open the data connection, which works better
-                // through client-side firewalls and NAT.
                 ObjWebRequest.UseBinary = true;
                 ////Use passive transfer for files
+                // Passive mode makes the client open the data connection, which works better
+                // through client-side firewalls and NAT.
                 ObjWebRequest.UsePassive = true;
                 ////To specify the user name and password that would be associated with the request
                 ObjWebRequest.Credentials = new NetworkCredential(ftpUserID, ftpPassword);
@@ -157,9 +156,6 @@ namespace NSClassNet
                 // control then goes to the catch block.
                 var ObjWebResponse = (FtpWebResponse) ObjWebRequest.GetResponse();
                 var ObjResponseStream = ObjWebResponse.GetResponseStream();
-                ////To specify the size of the file
-                var TotalBytes = ObjWebResponse.ContentLength;
-
                 ////intbyteRead is an int value which stores the number of bytes that have been read from the Buffer 
                 ////The total bytes read after a given read operation is added to the value that was present in intTotalByte Read 
                 DownloadSize = 0;
@@ -245,7 +241,7 @@ namespace NSClassNet
                 ObjWebRequest.UseBinary = true;
                 ObjWebRequest.Credentials = new NetworkCredential(ftpUserID, ftpPassword);
                 // NLST returns bare names only, one per line.
-                ObjWebRequest.Method = "NLST";
+                ObjWebRequest.Method = WebRequestMethods.Ftp.ListDirectory;
                 var Response = ObjWebRequest.GetResponse();
                 var streamReader = new StreamReader(Response.GetResponseStream());
                 string c;
@@ -270,10 +266,9 @@ namespace NSClassNet
             {
                 // This method alone shows a modal box on error, in addition to setting the labels.
                 MessageBox.Show(ex.Message);
-                string[] Lists = null;
                 Status.Text = "1";
                 Message.Text = ex.Message;
-                return Lists;
+                return null;
             }
         }
 
@@ -298,7 +293,7 @@ namespace NSClassNet
                 var URI = "ftp://" + ftpServerIP + "/" + fileName;
                 ////Create an instance of the Web Request 
                 var ObjWebRequest =
-                    (FtpWebRequest) WebRequest.Create(new Uri("ftp://" + ftpServerIP + "/" + fileName));
+                    (FtpWebRequest) WebRequest.Create(new Uri(URI));
 
                 ////Pass the Credentials for the FTP Access
                 ObjWebRequest.Credentials = new NetworkCredential(ftpUserID, ftpPassword);
@@ -307,20 +302,18 @@ namespace NSClassNet
                 ObjWebRequest.KeepAlive = false;
 
                 ////Tell the Web request what is to be performed. 
-                ObjWebRequest.Method = "DELE";
+                ObjWebRequest.Method = WebRequestMethods.Ftp.DeleteFile;
 
                 ////Create a response to store the message received on deleting a file
-                var result = string.Empty;
                 // GetResponse throws when the server refuses DELE, for example when the file is
                 // missing or access is denied.
                 var ObjFtpWebResponse = (FtpWebResponse) ObjWebRequest.GetResponse();
 
                 ////Get the response stream to look for the response
-                var Size = ObjFtpWebResponse.ContentLength;
                 var Datastream = ObjFtpWebResponse.GetResponseStream();
                 var sr = new StreamReader(Datastream);
                 // The server's response body is read and then discarded.
-                result = sr.ReadToEnd();
+                sr.ReadToEnd();
                 sr.Close();
                 Datastream.Close();
                 ObjFtpWebResponse.Close();
@@ -359,7 +352,7 @@ namespace NSClassNet
             {
                 ObjWebRequest = (FtpWebRequest) WebRequest.Create(uri);
                 ////Specifying the command to be sent to the FTP Server
-                ObjWebRequest.Method = "SIZE";
+                ObjWebRequest.Method = WebRequestMethods.Ftp.GetFileSize;
                 ////Specifies if the connection with the server needs to be closed. By setting the KeepAlive to true we are not closing the connection
                 ObjWebRequest.KeepAlive = true;
                 ////Use a proxy for the Web request. We are overriding this. Not specifying this (Making it as null) would mean that there is a delay at the client's end when he is accessing the FTP server and is has no proxy server.
@@ -411,7 +404,7 @@ namespace NSClassNet
                 var ObjWebRequest = (FtpWebRequest) WebRequest.Create(new Uri("ftp://" + ftpServerIP + "/" +
                                                                               currentFilename));
                 ////Assigning the FTP's Command to be executed to the Method property of the Request object
-                ObjWebRequest.Method = "RENAME";
+                ObjWebRequest.Method = WebRequestMethods.Ftp.Rename;
                 ////The new file name 
                 ObjWebRequest.RenameTo = newFilename;
                 ObjWebRequest.UseBinary = true;
@@ -447,7 +440,7 @@ namespace NSClassNet
                 var ObjWebRequest =
                     (FtpWebRequest) WebRequest.Create(new Uri("ftp://" + ftpServerIP + "/" + dirName));
                 ////Get the method information from the System.Net.WebRequestMethods.Ftp Class.
-                ObjWebRequest.Method = "MKD";
+                ObjWebRequest.Method = WebRequestMethods.Ftp.MakeDirectory;
                 ObjWebRequest.UseBinary = true;
                 ObjWebRequest.Credentials = new NetworkCredential(ftpUserID, ftpPassword);
                 var ObjResponse = (FtpWebResponse) ObjWebRequest.GetResponse();
@@ -485,7 +478,7 @@ namespace NSClassNet
                 ////Passing the Credentails to the FTP Server
                 ObjWebRequest.Credentials = new NetworkCredential(ftpUserID, ftpPassword);
                 ////Instead of using NLST to only get the files and folders list it would be better to use the LIST which would give the detailed explanation
-                ObjWebRequest.Method = "LIST";
+                ObjWebRequest.Method = WebRequestMethods.Ftp.ListDirectoryDetails;
                 var ObjWebResponse = ObjWebRequest.GetResponse();
                 var ObjStreamReader = new StreamReader(ObjWebResponse.GetResponseStream());
                 ////StreamReader Object would help in reading the data from the FTP Directory
@@ -510,8 +503,7 @@ namespace NSClassNet
             {
                 Status.Text = "1";
                 Message.Text = exc.Message;
-                string[] Lists = null;
-                return Lists;
+                return null;
             }
         }
     }

@@ -86,7 +86,6 @@ namespace NSClassNet
 
             // CRLF is removed so that a URL read as a whole text line still works.
             URL = URL.Replace("\r\n", "");
-            string urlAddress = "";
             WebClient client = new WebClient();
             client.Headers.Add("user-agent", "Mozilla/4.0 (compatible; MSIE 6.0; Windows NT 5.2; .NET CLR 1.0.3705;)");
             // A null proxy bypasses the system proxy settings.
@@ -160,7 +159,6 @@ namespace NSClassNet
 			String TempLog = Log;
 			long CurrentDL = 0;
 			long CurTotalDL = 0;
-			String Result = "";
 			String HTTPLog = "";
 			WebClient client = new WebClient();
 			client.Proxy=null;
