@@ -24,7 +24,7 @@ namespace NSClassSevenZIP
 			if (Destination.Substring(Destination.Length - 1, 1) != @"\")
                 Destination = Destination + @"\";
             string ArchivePath = Destination + ArchiveName;
-            //1. Разбиваем файл; если упаковка не удалась, список частей не пишется
+            //Разбиваем файл; если упаковка не удалась, список частей не пишется
             if (SevenZip.AddToArchive(FileForArchive, ArchivePath + @"\" + ArchiveName, Password, "10", false, "7z") != "")
                 return;
 
@@ -40,8 +40,7 @@ namespace NSClassSevenZIP
 
             // The file is recreated empty so the single AppendAllText below holds the whole list
             // and nothing from an earlier run.
-            FileStream fs = File.Create(ArchivePath + @"\" + ArchiveName + @"_PARTS_TTH.XML");
-            fs.Close();
+            File.Create(ArchivePath + @"\" + ArchiveName + @"_PARTS_TTH.XML").Close();
             
             string XMLBlocks = "<?xml version=\"1.0\" encoding=\"windows-1251\"?><PARTS ZIPFILES = \"" + parts.Length.ToString() + "\">";
 

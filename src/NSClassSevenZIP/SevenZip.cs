@@ -104,7 +104,7 @@ namespace NSClassSevenZIP
 				};
 				return "";
 			}
-			catch (Exception ex)
+			catch
 			{
 				return "Ошибка";
 			}
