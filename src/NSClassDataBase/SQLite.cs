@@ -1088,8 +1088,8 @@ namespace NSClassDataBase
                         {
                             Array.Resize(ref ColName, TempCounter + 1);
                             Array.Resize(ref ColType, TempCounter + 1);
-                            ColName[TempCounter] = string.Format("{0}", row["name"].ToString());
-                            ColType[TempCounter] = string.Format("{0}", row["type"]).ToString();
+                            ColName[TempCounter] = row["name"].ToString();
+                            ColType[TempCounter] = row["type"].ToString();
                             TempCounter++;
 
                         }

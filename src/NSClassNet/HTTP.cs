@@ -122,8 +122,7 @@ namespace NSClassNet
 
                 Task DLT = new Task(() =>
                 {
-                    HTTP H = new HTTP();
-                    Flag = H.HTTPDownLoadFile(uri, Destination, ref CurDL, ref CurTotalDL, TTH, ref Log, ref Status);
+                    Flag = new HTTP().HTTPDownLoadFile(uri, Destination, ref CurDL, ref CurTotalDL, TTH, ref Log, ref Status);
 
                 });
                 DLT.Start();
